@@ -132,9 +132,9 @@ namespace ValreNex.UserInterface.Database
 
 			userId = productInfo.UserId;
 			password = productInfo.GetPassword(key);
+			defaultConnection = true;
 			useIntegratedSecurity = Regex.IsMatch(GetConnectionString(), "Integrated Security");
 			
-			defaultConnection = true;
 		}
 	}
 }
