@@ -296,11 +296,8 @@ namespace ValreNex.UserInterface.Database
 				m_connection = new ConnectionInfo(ConnectionInfo.SchemaName.ION_Network);
 				m_connection.CreateDefaultConnectionProperties(m_key);
 			}
-			else
-			{
-				rbDefault.Checked = m_connection.DefaultConnection;
-				rbCustom.Checked = !rbDefault.Checked;
-			}
+			rbDefault.Checked = m_connection.DefaultConnection;
+			rbCustom.Checked = !rbDefault.Checked;
 
 
 			if (m_machineNames == null || m_machineNames.Count < 2)
