@@ -15,27 +15,23 @@ namespace ValreNex.UserInterface.Tests
 			Environment.SetEnvironmentVariable("PML_PRODUCTINFO", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ProductInfo.ini"));
 		}
 
-		[Fact]
-		public void CustomConnectionWithSqlLogin()
+		internal static ConnectionInfo Custom()
 		{
 			ConnectionInfo connection = new ConnectionInfo(ConnectionInfo.SchemaName.ION_Data);
 			connection.DataSource = "HOST";
 			connection.InitialCatalog = "Catalog";
 			connection.UserId = "user";
 			connection.Password = "secret";
-
-			Assert.Equal("Data Source=HOST;Initial Catalog=Catalog;User Id=user;Password=secret", connection.GetConnectionString());
+			return connection;
 		}
 
 		[Fact]
-		public void CustomConnectionWithIntegratedSecurity()
+		public void CustomConnectionWithSqlLoginOrIntegratedSecurity()
 		{
-			ConnectionInfo connection = new ConnectionInfo(ConnectionInfo.SchemaName.ION_Data);
-			connection.DataSource = "HOST";
-			connection.InitialCatalog = "Catalog";
-			connection.UserId = "user";
-			connection.UseIntegratedSecurity = true;
+			ConnectionInfo connection = Custom();
+			Assert.Equal("Data Source=HOST;Initial Catalog=Catalog;User Id=user;Password=secret", connection.GetConnectionString());
 
+			connection.UseIntegratedSecurity = true;
 			Assert.Equal("Data Source=HOST;Initial Catalog=Catalog;Integrated Security=SSPI", connection.GetConnectionString());
 		}
 

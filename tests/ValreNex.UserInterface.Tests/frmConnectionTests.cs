@@ -40,20 +40,10 @@ namespace ValreNex.UserInterface.Tests
 			((Button)Find(name)).PerformClick();
 		}
 
-		private static ConnectionInfo Custom()
-		{
-			ConnectionInfo connection = new ConnectionInfo(ConnectionInfo.SchemaName.ION_Data);
-			connection.DataSource = "HOST";
-			connection.InitialCatalog = "Catalog";
-			connection.UserId = "user";
-			connection.Password = "secret";
-			return connection;
-		}
-
 		[Fact]
 		public void CustomConnectionIsShownAndEditedValuesAreWrittenBack()
 		{
-			ConnectionInfo connection = Custom();
+			ConnectionInfo connection = ConnectionInfoTests.Custom();
 			Show(connection);
 			Assert.True(((RadioButton)Find("rbCustom")).Checked);
 			Assert.Equal(new[] { "HOST", "Catalog", "user", "secret" },
@@ -72,7 +62,7 @@ namespace ValreNex.UserInterface.Tests
 		[Fact]
 		public void ChoosingDefaultClearsTheFieldsAndGivesTheProductsDefault()
 		{
-			ConnectionInfo connection = Custom();
+			ConnectionInfo connection = ConnectionInfoTests.Custom();
 			Show(connection);
 
 			((RadioButton)Find("rbDefault")).Checked = true;
@@ -93,7 +83,7 @@ namespace ValreNex.UserInterface.Tests
 		[Fact]
 		public void WindowsAuthenticationDisablesTheLoginAndUncheckingBringsItBack()
 		{
-			ConnectionInfo connection = Custom();
+			ConnectionInfo connection = ConnectionInfoTests.Custom();
 			Show(connection);
 			CheckBox useIntegratedSecurity = (CheckBox)Find("cbUseIntegratedSecurity");
 
@@ -116,7 +106,7 @@ namespace ValreNex.UserInterface.Tests
 		[Fact]
 		public void MachineNamesAreOfferedSortedAndTheChosenOneIsStored()
 		{
-			ConnectionInfo connection = Custom();
+			ConnectionInfo connection = ConnectionInfoTests.Custom();
 			Show(connection, "SERVER-B", "SERVER-C", "SERVER-A");
 			ComboBox machineName = (ComboBox)Find("cboMachineName");
 
@@ -137,7 +127,7 @@ namespace ValreNex.UserInterface.Tests
 			{
 				designHeight = unshown.Height;
 			}
-			ConnectionInfo connection = Custom();
+			ConnectionInfo connection = ConnectionInfoTests.Custom();
 			Show(connection, "SERVER-A");
 
 			Assert.False(Find("cboMachineName").Visible);
@@ -150,7 +140,7 @@ namespace ValreNex.UserInterface.Tests
 		[Fact]
 		public void CancelHidesTheDialogAndTheCloseBoxDoesNot()
 		{
-			Show(Custom());
+			Show(ConnectionInfoTests.Custom());
 
 			form.Close();
 			Assert.True(form.Visible);
