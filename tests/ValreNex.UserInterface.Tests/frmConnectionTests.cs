@@ -72,7 +72,13 @@ namespace ValreNex.UserInterface.Tests
 				Assert.False(Find(name).Enabled);
 			}
 			Assert.False(Find("cbUseIntegratedSecurity").Enabled);
+			Assert.False(connection.DefaultConnection);
 
+			((RadioButton)Find("rbCustom")).Checked = true;
+			Assert.Equal("HOST", Find("txtDataSource").Text);
+			Assert.Equal("secret", Find("txtPassword").Text);
+
+			((RadioButton)Find("rbDefault")).Checked = true;
 			Click("cmdOk");
 			Assert.True(connection.DefaultConnection);
 			Assert.Equal("DATA-SERVER", connection.DataSource);

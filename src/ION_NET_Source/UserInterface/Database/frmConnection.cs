@@ -378,7 +378,11 @@ namespace ValreNex.UserInterface.Database
 
 			if (rbDefault.Checked)
 			{
-				m_connection.CreateDefaultConnectionProperties(m_key);
+				//a custom connection takes the default properties only on OK
+				if (m_connection.DefaultConnection)
+				{
+					m_connection.CreateDefaultConnectionProperties(m_key);
+				}
 				txtDataSource.Enabled = false;
 				txtDataSource.Text = "";
 				txtDatabaseName.Enabled = false;
